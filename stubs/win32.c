@@ -10,7 +10,7 @@
 
 typedef int BOOL;
 
-/* クリップボード: 開いているウィンドウと、形式ごとのハンドル */
+/* クリップボード: 開いているかどうかと、形式ごとのハンドル */
 static int clip_open = 0;
 static unsigned int clip_format[MAX_FORMAT];
 static void *clip_data[MAX_FORMAT];
