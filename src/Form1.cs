@@ -1244,6 +1244,8 @@ namespace Ponta
 		private void Form1_Closed(object sender, System.EventArgs e)
 		{
 			// Both files are rewritten on every close. Stamp.csv holds exactly StampMax lines.
+			// The current stamp's edits are taken from the text boxes first.
+			GetText(IndexStamp);
 			WriteStamp();
 			WriteParameter();
 		}

@@ -379,9 +379,10 @@ public class Form1Tests : IDisposable
 		Click("スタンプを追加");
 		Box("textBoxTop").Text = "二";
 		Click("再描画");
+		Box("textBoxBottom").Text = "三";
 		Click("BMP");
 		Exit();
-		Assert.Equal(new[] { "山,中,田", "二,,"}, File.ReadAllLines(StampCsv));
+		Assert.Equal(new[] { "山,中,田", "二,,三"}, File.ReadAllLines(StampCsv));
 
 		form = null;
 		Start(File.ReadAllText(StampCsv), File.ReadAllText(ParameterXml));
