@@ -559,15 +559,17 @@ namespace Ponta
 
 		private void ReadStamp()		//Stamp.csvから読み込む
 		{
+			int n = 0;
+			StreamReader sr = null;
+
 			try {
 				string reads;
 				Encoding enc = Encoding.Default;
-				int n;
 
-				StreamReader sr = new StreamReader(Application.StartupPath + "\\" + StampFile, enc);
+				sr = new StreamReader(Application.StartupPath + "\\" + StampFile, enc);
 				// Each line splits at its first two commas, and everything after the second comma
 				// becomes Bottom. A line with fewer than two commas, or more than MAX_STAMP lines,
-				// throws and drops into the catch. A comma inside Top or Center moves the split
+				// throws and ends the reading there. A comma inside Top or Center moves the split
 				// when the file is read back.
 				for (n = 0; (reads = sr.ReadLine()) != null; n++) {
 					Stamp[n].Top = reads.Substring(0, reads.IndexOf(","));
@@ -576,15 +578,26 @@ namespace Ponta
 					reads = reads.Substring(reads.IndexOf(",") + 1);
 					Stamp[n].Bottom = reads;
 				}
+			}
+			catch (Exception) {
+				// The stamps read before the failing line are kept.
+			}
+			finally {
+				// WriteStamp rewrites the same file on close, so it must not stay open.
+				if (sr != null) {
+					sr.Close();
+				}
+			}
+
+			if (n > 0) {
 				StampMax = n;
-				sr.Close();
 
 				textBoxTop.Text = Stamp[0].Top;
 				textBoxCenter.Text = Stamp[0].Center;
 				textBoxBottom.Text = Stamp[0].Bottom;
 			}
-			catch (Exception) {
-				// With no readable file, the list holds one stamp built from the designer's
+			else {
+				// With no readable line, the list holds one stamp built from the designer's
 				// default text box values.
 				Stamp[IndexStamp].Top = textBoxTop.Text;
 				Stamp[IndexStamp].Center = textBoxCenter.Text;

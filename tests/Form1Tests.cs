@@ -124,7 +124,7 @@ public class Form1Tests : IDisposable
 	}
 
 	[Fact]
-	public void ReadStamp_SplitsAtTheFirstTwoCommas_AndFallsBackOnABadLine()
+	public void ReadStamp_SplitsAtTheFirstTwoCommas_KeepsTheLinesBeforeABadOne_AndFallsBackWhenNoneIsRead()
 	{
 		Start("上,中,下,まだ下\r\n", Parameters());
 		Assert.Equal("上", Box("textBoxTop").Text);
@@ -135,6 +135,18 @@ public class Form1Tests : IDisposable
 		Assert.Equal("山", Box("textBoxTop").Text);
 		Assert.Equal("田", Box("textBoxBottom").Text);
 		Assert.Equal(1, Field("StampMax"));
+
+		Start("", Parameters());
+		Assert.Equal(1, Field("StampMax"));
+
+		Start(String.Concat(System.Linq.Enumerable.Repeat("a,1,x\r\n", 257)), Parameters());
+		Assert.Equal(256, Field("StampMax"));
+
+		Start("a,1,x\r\nb,2,y\r\n上,中\r\nc,3,z\r\n", Parameters());
+		Assert.Equal("a", Box("textBoxTop").Text);
+		Assert.Equal(2, Field("StampMax"));
+		Exit();
+		Assert.Equal(new[] { "a,1,x", "b,2,y" }, File.ReadAllLines(StampCsv));
 	}
 
 	[Fact]
