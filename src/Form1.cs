@@ -755,6 +755,11 @@ namespace Ponta
 			grf = this.CreateGraphics();
 			hdc = grf.GetHdc();
 
+			// 前のメタファイルを消す
+			if (mf != null) {
+				mf.Dispose();
+			}
+
 			// The form's HDC is only the reference device for the metafile. It is released once
 			// the metafile exists, before drawing starts.
 			mf = new Metafile(new MemoryStream(),
@@ -835,6 +840,7 @@ namespace Ponta
 				RectangleF rectC = new RectangleF(0 , 0 , (float) D , (float) D);
 
 				grf.DrawString(Stamp[IndexStamp].Center, Fc, br, rectC, sf);
+				Fc.Dispose();
 			}
 
 			/*-----------------------------------------------------------------------*/
@@ -855,6 +861,7 @@ namespace Ponta
 				RectangleF rectT = new RectangleF(0, (float)((D - r) / 2 - z), (float)D , (float)z);
 
 				grf.DrawString(Stamp[IndexStamp].Top , Ft , br , rectT , sf);
+				Ft.Dispose();
 			}
 
 			/*-----------------------------------------------------------------------*/
@@ -875,9 +882,13 @@ namespace Ponta
 				RectangleF rectB = new RectangleF(0 , (float)((D + r) / 2), (float) D, (float) z);
 
 				grf.DrawString(Stamp[IndexStamp].Bottom , Fb , br , rectB , sf);
+				Fb.Dispose();
 
 			}
 
+			Pr.Dispose();
+			br.Dispose();
+			sf.Dispose();
 			grf.Dispose();
 			grf = Graphics.FromImage(bmp);
 			grf.DrawImage(mf, 0, 0, (int)StampDiameter, (int)StampDiameter);
