@@ -107,7 +107,6 @@ public class Form1Tests : IDisposable
 
 	static string Value(XmlElement root, string name) { return root.GetElementsByTagName(name).Item(0).InnerText; }
 
-	/* 1 */
 	[Fact]
 	public void Start_WithoutFiles_ShowsTheDefaultStampWithTodaysDate()
 	{
@@ -160,7 +159,6 @@ public class Form1Tests : IDisposable
 		Assert.False(((CheckBox)Box("checkBoxAutoTime")).Checked);
 	}
 
-	/* 2 */
 	[Fact]
 	public void Redraw_TakesTheTypedTextAndMakesANewStampAtTheDiameter()
 	{
@@ -178,7 +176,6 @@ public class Form1Tests : IDisposable
 		Assert.NotSame(after, Field("bmp"));
 	}
 
-	/* 3 */
 	[Fact]
 	public void AutoDate_UsesTheChosenFormat_AndUncheckedKeepsTheTypedCenter()
 	{
@@ -195,7 +192,6 @@ public class Form1Tests : IDisposable
 		Assert.Equal("山,祝,田", File.ReadAllLines(StampCsv)[0]);
 	}
 
-	/* 4 */
 	[Fact]
 	public void Copy_PutsTheMetafileOnTheClipboard_OrTheBitmapWhenBmpIsChosen()
 	{
@@ -212,7 +208,6 @@ public class Form1Tests : IDisposable
 		Assert.Same(mf, Field("mf"));
 	}
 
-	/* 5 */
 	[Fact]
 	public void ExportFormat_IsOneOfMetafileOrBmp_AndIsSaved()
 	{
@@ -223,7 +218,6 @@ public class Form1Tests : IDisposable
 		Assert.Equal("1", Value(Exit(), "ExportStyle"));
 	}
 
-	/* 6 */
 	[Fact]
 	public void AddAndDelete_AddAnEmptyStampAtTheEnd_AndRemoveTheCurrentOne()
 	{
@@ -266,7 +260,6 @@ public class Form1Tests : IDisposable
 		Assert.Equal(0, Field("IndexStamp"));
 	}
 
-	/* 7 */
 	[Fact]
 	public void PreviousAndNext_WrapAtBothEnds()
 	{
@@ -281,7 +274,6 @@ public class Form1Tests : IDisposable
 		Assert.Equal("a", Box("textBoxTop").Text);
 	}
 
-	/* 8 */
 	[Fact]
 	public void MoveForwardAndBack_SwapWithTheNeighbour_WrappingAtBothEnds()
 	{
@@ -295,7 +287,6 @@ public class Form1Tests : IDisposable
 		Assert.Equal(new[] { "b,2,y", "a,1,x", "c,3,z" }, File.ReadAllLines(StampCsv));
 	}
 
-	/* 9 */
 	[Fact]
 	public void FontAndColour_AreTakenFromTheDialogs()
 	{
@@ -327,7 +318,6 @@ public class Form1Tests : IDisposable
 		return shown;
 	}
 
-	/* 10 */
 	[Fact]
 	public void SetSize_RedrawsAtTheNewDiameter_AndIsSaved()
 	{
@@ -338,7 +328,6 @@ public class Form1Tests : IDisposable
 		Assert.Equal("100", Value(Exit(), "StampDiameter"));
 	}
 
-	/* 11 */
 	[Fact]
 	public void SetRatio_TakesTheNewRatio_AndIsSaved()
 	{
@@ -360,7 +349,6 @@ public class Form1Tests : IDisposable
 		Assert.Equal(0.25, Field("StampRatio"));
 	}
 
-	/* 12 */
 	[Fact]
 	public void TopMost_TogglesAndIsSaved()
 	{
@@ -371,7 +359,6 @@ public class Form1Tests : IDisposable
 		Assert.Equal("True", Value(Exit(), "TopMost"));
 	}
 
-	/* 13 */
 	[Fact]
 	public void About_ShowsTheVersionBox()
 	{
@@ -381,7 +368,6 @@ public class Form1Tests : IDisposable
 		Assert.Equal("ポン太 のバージョン情報", dialogText);
 	}
 
-	/* 14 */
 	[Fact]
 	public void Close_SavesStampsAndParameters_ThatTheNextStartReadsBack()
 	{
@@ -404,7 +390,6 @@ public class Form1Tests : IDisposable
 		Assert.True(Item("BMP").Checked);
 	}
 
-	/* 15 */
 	[Fact]
 	public void Exit_ClosesTheWindow()
 	{
