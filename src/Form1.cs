@@ -630,7 +630,7 @@ namespace Ponta
 				root.AppendChild(elem);
 
 				elem = doc.CreateElement("FontName");
-				elem.InnerText = StampFont.Name.ToString();
+				elem.InnerText = StampFont.Name;
 				root.AppendChild(elem);
 
 				elem = doc.CreateElement("AutoTime");
@@ -1177,10 +1177,10 @@ namespace Ponta
 			// handler calls ReDraw right after copying.
 			hEMF  = mf.GetHenhmetafile();
 
-			if (!hEMF.Equals(new IntPtr(0))) {
+			if (!hEMF.Equals(IntPtr.Zero)) {
 				// コピーする
-				hEMF2 = CopyEnhMetaFile(hEMF, new IntPtr(0));
-				if (!hEMF2.Equals(new IntPtr(0))) {
+				hEMF2 = CopyEnhMetaFile(hEMF, IntPtr.Zero);
+				if (!hEMF2.Equals(IntPtr.Zero)) {
 					// クリップボードを開く
 					if ( OpenClipboard (hWnd)) {
 						//クリップボードを空にする
