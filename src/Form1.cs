@@ -718,9 +718,9 @@ namespace Ponta
 				StampRatio = DEFAULT_RATIO;
 				StampColor = Color.Red;
 				StampFont = new Font(DEFAULT_STAMP_FONT_NAME, 9);
-				// Any missing or unparsable element lands here. Values read before the failure are
-				// then overwritten by these defaults, except AutoTime, which keeps what was read.
-				// TopMost and Location keep their current values.
+				// Any missing or unparsable element lands here. The diameter, ratio, colour, font and
+				// date format then take these defaults. AutoTime, ExportStyle, TopMost and Location
+				// keep the value read, or their current value when the failure came before them.
 				comboBoxTimeStyle.SelectedIndex = 0;
 			}
 		}
